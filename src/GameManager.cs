@@ -351,8 +351,8 @@ public class GameManager : MonoBehaviour
     
     private void CheckOfflineEarnings()
     {
-        // Offline earnings are shown only while the player is in the goodMorning state.
-        if (playerController.state != PlayerController.State.goodMorning)
+        // Offline earnings are shown only while the player is idle, not during a round.
+        if (playerController.state != PlayerController.PlayerState.None)
             return;
 		
         dataManager.OnResumeGame();
