@@ -99,12 +99,9 @@ public class DataManager : ScriptableObject
             return longestAvailableLine;
         }
     }
-    /// <summary>
-    /// Cast to int; very high levels overflow and give a wrong price.
-    /// </summary>
-    private int EstimateLengthPrice(int lvl)
+    private long EstimateLengthPrice(int lvl)
     {
-        return (int)(lineLengthBaseCost * Mathf.Pow(lineLengthMultiplier, lvl));
+        return (long)(lineLengthBaseCost * Mathf.Pow(lineLengthMultiplier, lvl));
     }
 
     public int LineStrengthOwned { get; private set; }
@@ -116,9 +113,9 @@ public class DataManager : ScriptableObject
     {
         get { return lineStrengthDefaultValue + lineStrengthIncrement * (LineStrengthOwned); }
     }
-    private int EstimateStrengthPrice(int lvl)
+    private long EstimateStrengthPrice(int lvl)
     {
-        return (int)(lineStrengthBaseCost * Mathf.Pow(lineStrengthMultiplier, lvl));
+        return (long)(lineStrengthBaseCost * Mathf.Pow(lineStrengthMultiplier, lvl));
     }
 
     public int BaitOwned { get; private set; }

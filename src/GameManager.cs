@@ -282,7 +282,7 @@ public class GameManager : MonoBehaviour
     {
         for (int i = 0; i < fishGroupArray.Length; i++)
         {
-            fishGroupArray[i].ResetGroup();
+            fishGroupArray[i].ResetGroup(false);
         }
 
         // After a catch every group is reset and only the first three are respawned; Update adds
@@ -298,6 +298,8 @@ public class GameManager : MonoBehaviour
     {
         lootChestVisual.gameObject.SetActive(true);
         lootChestVisual.SetLootChest(_ref);
+        // The chest cooldown counts from the moment a chest's loot is handed over.
+        dataManager.SaveLootBoxTime();
     }
 
     protected void Update()

@@ -86,6 +86,7 @@ public class LootBoxManager : MonoBehaviour {
 
     private void SetItemRarity(LootItemCategory _ItemCategory)
     {
+        Candidates.Clear();
         Candidates.AddRange(LootBoxSettings.GetItemsForCategory(_ItemCategory));
 
         // A rarity keeps its items when the roll falls in (x, y]. For example, a roll of 0.3 keeps

@@ -455,6 +455,7 @@ public class UIManager : SingletonMB<UIManager>
         if (!offlineEarningsPopup)
             yield break;
         buttonsGroup.interactable = false;
+        collectDouble = false;
         offlineEarningsPopup.gameObject.SetActive(true);
         if (offlineEarningsPopup.alpha < 1f)
             offlineEarningsPopup.DOFade(1f, 0.3f);
