@@ -143,7 +143,7 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     // Safe mode, as in DOTween: a failing tween is logged and killed, the others go on.
-                    Debug.Log("DOTween: a tween failed and was killed: " + e);
+                    Host.Report(e);
                     t.Kill();
                 }
             }
@@ -159,7 +159,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.Log("DOTween: a tween callback threw: " + e);
+                Host.Report(e);
             }
         }
 
@@ -514,7 +514,7 @@ namespace DG.Tweening
                 }
                 catch (Exception ex)
                 {
-                    Debug.Log("DOTween: a nested tween failed and was killed: " + ex);
+                    Host.Report(ex);
                     t.Kill();
                 }
             }
