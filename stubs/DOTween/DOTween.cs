@@ -45,6 +45,11 @@ namespace DG.Tweening
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenComponent driver;
 
+        internal static void Reset()
+        {
+            tweens.Clear();
+        }
+
         public static void Init(bool recycleAllByDefault = false, bool useSafeMode = true, LogBehaviour logBehaviour = LogBehaviour.ErrorsOnly)
         {
             EnsureDriver();

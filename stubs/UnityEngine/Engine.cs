@@ -337,7 +337,6 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name { get { return Host.SceneName; } }
         public int buildIndex { get { return 0; } }
     }
 

@@ -43,12 +43,17 @@ namespace UnityEngine
         private static double fixedTime;
 
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        public static string SceneName { get; private set; }
 
         /// Forgets the whole world: objects, timers, input, resources and the loaded PlayerPrefs.
         public static void Reset()
         {
+            foreach (GameObject go in scene)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             scene.Clear();
+            DG.Tweening.DOTween.Reset();
             routines.Clear();
             invokes.Clear();
             destroys.Clear();
@@ -65,9 +70,8 @@ namespace UnityEngine
             Physics2D.Reset();
         }
 
-        public static void LoadScene(string name, Action build)
+        public static void LoadScene(Action build)
         {
-            SceneName = name;
             builder = build;
             Build();
         }

@@ -125,11 +125,6 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return activeFlag; }
@@ -234,11 +229,6 @@ namespace UnityEngine
                 enabledFlag = value;
                 Host.Refresh(this);
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return live; }
         }
     }
 

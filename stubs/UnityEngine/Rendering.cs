@@ -24,19 +24,13 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width { get; private set; }
-        public int height { get; private set; }
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
@@ -50,7 +44,6 @@ namespace UnityEngine
         {
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit,
@@ -178,11 +171,8 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         internal List<(string trigger, float time, string method)> events = new List<(string, float, string)>();
 
-        public string lastTrigger { get; private set; }
-
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             foreach ((string trigger, float time, string method) in events)
             {
                 if (trigger == name) Host.ScheduleAnimationEvent(this, method, time);
