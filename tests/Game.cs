@@ -13,9 +13,15 @@ using Xunit;
 /// </summary>
 public static class Game
 {
+    private static string lastPath;
+
     public static Program Start(string saves = "", bool editor = false, bool cmVersion = false, int seed = 1)
     {
+        // Each start's file is removed at the next start, the last one when the run ends.
         string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+        if (lastPath == null) AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(lastPath);
+        else File.Delete(lastPath);
+        lastPath = path;
         File.WriteAllText(path, saves.Replace(";", "\n"));
         Environment.SetEnvironmentVariable("PLAYERPREFS", path);
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
