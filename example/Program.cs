@@ -133,8 +133,15 @@ public class Program
             .Append(" bait=").Append(data.BaitOwned)
             .Append(" idle=").Append(data.IdleValue)
             .Append(" daytime=").Append(GameManager.Instance.CurrentDayTime)
-            .Append(" fish=").Append(UnityEngine.Object.FindObjectsOfType<Fish>().Length)
-            .Append('\n');
+            .Append(" fish=").Append(UnityEngine.Object.FindObjectsOfType<Fish>().Length);
+        // A chest on screen, where the player would see it: x and depth.
+        LootChest chest = UnityEngine.Object.FindObjectOfType<LootChest>();
+        if (chest)
+        {
+            text.Append(" chest=").Append(chest.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture))
+                .Append(',').Append(chest.transform.position.y.ToString("0.0", CultureInfo.InvariantCulture));
+        }
+        text.Append('\n');
         foreach (TMP_Text label in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
         {
             text.Append(label.name).Append(": ").Append(label.text.Replace("\n", "\\n")).Append('\n');
