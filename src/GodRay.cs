@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GodRay : MonoBehaviour
 {
-    public float AppearDuration = 0.5f;
+    [SerializeField] private float appearDuration = 0.5f;
 
     public void Reset()
     {
@@ -17,6 +17,6 @@ public class GodRay : MonoBehaviour
     public void Appear()
     {
         transform.DOKill();
-        transform.DOScale(Vector3.one, AppearDuration).SetEase(Ease.OutBack);
+        transform.DOScale(Vector3.one, appearDuration).SetEase(Ease.OutBack);
     }
 }

@@ -14,10 +14,14 @@ public class FeatureTests
         Assert.NotEqual(-200f, ui.PerfectIndicator.localPosition.x);
         game.Execute("tap");
         Assert.Contains("PerfectRating: Perfect!!", game.Execute("show"));
-        game.Execute("wait 0.5");
+        Vector3 cameraRest = Camera.main.transform.localPosition;
+        game.Execute("wait 0.55");
+        Assert.NotEqual(cameraRest.y, Camera.main.transform.localPosition.y);
         Assert.True(Game.Player.PerfectParticles.isPlaying);
+        game.Execute("wait 0.2");
+        Assert.Equal(cameraRest, Camera.main.transform.localPosition);
         Assert.Equal(10f, Game.Player.DiveBubbles.emission.rateOverDistanceMultiplier, 3);
-        game.Execute("wait 2");
+        game.Execute("wait 1.8");
         // Line 30 plus the extra depth of 10 for a perfect throw.
         Assert.Equal(PlayerController.PlayerState.Fishing, Game.Player.state);
         Assert.InRange(Game.Player.transform.position.y, -40.5f, -38.5f);
