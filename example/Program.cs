@@ -36,7 +36,7 @@ public class Program
         if (!program.Quit) program.Execute("quit");
     }
 
-    /// Runs one typed command and returns what it prints.
+    // Runs one typed command and returns what it prints.
     public string Execute(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);

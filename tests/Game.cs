@@ -33,10 +33,10 @@ public static class Game
         return new Program(editor, cmVersion);
     }
 
-    /// What the game and the services logged since the start.
+    // What the game and the services logged since the start.
     public static StringWriter Log { get; private set; }
 
-    /// A second start on the same saves, as when the player opens the game again.
+    // A second start on the same saves, as when the player opens the game again.
     public static Program Restart(bool editor = false)
     {
         Host.Reset();
@@ -44,13 +44,13 @@ public static class Game
         return new Program(editor);
     }
 
-    /// A saved time the given minutes ago, as DataManager stores it.
+    // A saved time the given minutes ago, as DataManager stores it.
     public static string Ago(double minutes)
     {
         return JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow.AddMinutes(-minutes)));
     }
 
-    /// Puts a fish, stopped, where the rising hook will pass, so that the round has a catch.
+    // Puts a fish, stopped, where the rising hook will pass, so that the round has a catch.
     public static Fish FishInTheWay(float depth)
     {
         Fish[] all = UnityEngine.Object.FindObjectsOfType<Fish>();

@@ -42,5 +42,6 @@ public class ServiceTests
         Assert.False(PlayerPrefs.HasKey("moneyLong"));
         Assert.True(PlayerPrefs.HasKey("ABTest_Loot"));
         Assert.DoesNotContain("moneyLong", System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("PLAYERPREFS")));
+        Assert.Empty(Host.Exceptions);
     }
 }

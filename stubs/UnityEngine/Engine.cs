@@ -126,8 +126,8 @@ namespace UnityEngine
         }
     }
 
-    /// Saved as `key=1` for ints and `key="text"` for strings, one key a line, in the file named
-    /// by the PLAYERPREFS environment variable (else playerprefs.txt in the working folder).
+    // Saved as `key=1` for ints and `key="text"` for strings, one key a line, in the file named
+    // by the PLAYERPREFS environment variable (else playerprefs.txt in the working folder).
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> values;
@@ -230,8 +230,8 @@ namespace UnityEngine
         }
     }
 
-    /// Public fields and [SerializeField] private ones of primitive, string and enum types;
-    /// FromJson builds the object without calling a constructor, as Unity does.
+    // Public fields and [SerializeField] private ones of primitive, string and enum types;
+    // FromJson builds the object without calling a constructor, as Unity does.
     public static class JsonUtility
     {
         private static IEnumerable<FieldInfo> Fields(Type type)

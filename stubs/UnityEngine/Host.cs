@@ -44,7 +44,7 @@ namespace UnityEngine
 
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// Forgets the whole world: objects, timers, input, resources and the loaded PlayerPrefs.
+        // Forgets the whole world: objects, timers, input, resources and the loaded PlayerPrefs.
         public static void Reset()
         {
             foreach (GameObject go in scene)
@@ -91,7 +91,7 @@ namespace UnityEngine
             Input.Press(key);
         }
 
-        /// Marks a built object as an asset (a prefab): out of the scene, never woken, only copied.
+        // Marks a built object as an asset (a prefab): out of the scene, never woken, only copied.
         public static GameObject Prefab(GameObject go)
         {
             scene.Remove(go);
@@ -106,8 +106,8 @@ namespace UnityEngine
             list.Add(asset);
         }
 
-        /// Ties an animation event to a trigger, as a clip's event does: the method is called on
-        /// the animator's object when the clip reaches that time.
+        // Ties an animation event to a trigger, as a clip's event does: the method is called on
+        // the animator's object when the clip reaches that time.
         public static void TieAnimationEvent(Animator animator, string trigger, float time, string method)
         {
             animator.events.Add((trigger, time, method));
@@ -135,6 +135,8 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime)
         {
+            // A load asked for between frames (by a click) ends the frame before this one.
+            if (loadPending) Reload();
             Time.Advance(deltaTime);
             Input.BeginFrame();
             StartPending();

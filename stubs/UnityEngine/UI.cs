@@ -81,7 +81,7 @@ namespace UnityEngine.UI
             set { targetImage = value; }
         }
 
-        /// False when this or a CanvasGroup above it is not interactable or lets clicks through.
+        // False when this or a CanvasGroup above it is not interactable or lets clicks through.
         public bool IsInteractable()
         {
             if (!interactable) return false;
