@@ -62,11 +62,12 @@ public class FeatureTests
     [Fact]
     public void ChestIsHookedOpenedRevealedAndStartsItsCooldown()
     {
-        Program game = Game.Start("ABTest_Perfect=0;ABTest_Daytime=0;ABTest_Loot=1;lineStrengthOwned=20");
+        Program game = Game.Start("ABTest_Perfect=0;ABTest_Daytime=0;ABTest_Loot=1;lineStrengthOwned=20;lineLengthOwned=2");
         GameManager.Instance.ForceChestSpawn = true;
         game.Execute("tap");
         LootChest chest = Object.FindObjectOfType<LootChest>();
-        Assert.Equal(-25f, chest.transform.position.y);
+        // Ten above the hook's depth (-40), but no shallower than the scene's -35.
+        Assert.Equal(-35f, chest.transform.position.y);
         game.Execute("drag " + (chest.transform.position.x / 0.01f).ToString(System.Globalization.CultureInfo.InvariantCulture));
         game.Execute("wait 20");
         Assert.True(GameManager.Instance.lootChestVisual.gameObject.activeSelf);

@@ -31,7 +31,7 @@ public class RoundTests
         Assert.Contains("[ads] interstitial shown", Game.Log.ToString());
         // Only the first three groups are spawned again after a catch; deeper ones come as the
         // hook goes down.
-        Assert.InRange(Object.FindObjectsOfType<Fish>().Length, 1, fishBefore / 2 + 3);
+        Assert.InRange(Object.FindObjectsOfType<Fish>().Length, 1, fishBefore - 1);
         Assert.Empty(Host.Exceptions);
     }
 

@@ -16,8 +16,8 @@ public class StartTests
         {
             Assert.Contains("<size=110%>" + price + "\n", shown.Replace("\\n", "\n"));
         }
-        // Six groups of eight, plus the rare fish drawn for them.
-        Assert.True(Object.FindObjectsOfType<Fish>().Length >= 48);
+        // Six groups of ten, plus the rare fish drawn for them.
+        Assert.True(Object.FindObjectsOfType<Fish>().Length >= 60);
         Assert.Contains(Object.FindObjectsOfType<Fish>(), f => f.Rarity == 1);
         Assert.Contains("[ads] banner shown", Game.Log.ToString());
 
