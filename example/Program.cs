@@ -27,7 +27,7 @@ public class Program
 
     public static void Main(string[] args)
     {
-        Program program = new Program(Array.IndexOf(args, "--editor") >= 0);
+        Program program = new Program(Array.IndexOf(args, "--editor") >= 0, Array.IndexOf(args, "--cm") >= 0);
         string line;
         while (!program.Quit && (line = Console.ReadLine()) != null)
         {
@@ -85,6 +85,25 @@ public class Program
                 Host.Pause(words[0] == "pause");
                 Frames(1);
                 return "";
+            case "type":
+            case "toggle":
+                string label = string.Join(' ', words, 1, Math.Max(words.Length - 2, 0));
+                string last = words[words.Length - 1];
+                if (words[0] == "type")
+                {
+                    InputField field = RowPart<InputField>(label, null);
+                    if (!field) return label + " has no input field\n";
+                    field.text = last;
+                    field.onEndEdit.Invoke(field.text);
+                }
+                else
+                {
+                    Toggle toggle = RowPart<Toggle>(label, last);
+                    if (!toggle) return label + " has no toggle " + last + "\n";
+                    toggle.isOn = !toggle.isOn;
+                }
+                Frames(1);
+                return "";
             case "show":
                 return Show();
             case "quit":
@@ -121,6 +140,22 @@ public class Program
         return null;
     }
 
+    // The part T (named NAME, when one is given) of the active row whose label reads LABEL: on the
+    // row itself or on one of its children.
+    private static T RowPart<T>(string label, string name) where T : Component
+    {
+        foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
+        {
+            Transform row = text.transform.parent;
+            if (label == "" || text.text != label || row == null) continue;
+            foreach (T part in UnityEngine.Object.FindObjectsOfType<T>())
+            {
+                if ((part.transform == row || part.transform.parent == row) && (name == null || part.name == name)) return part;
+            }
+        }
+        return null;
+    }
+
     private static string Show()
     {
         PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
@@ -142,9 +177,10 @@ public class Program
                 .Append(',').Append(chest.transform.position.y.ToString("0.0", CultureInfo.InvariantCulture));
         }
         text.Append('\n');
-        foreach (TMP_Text label in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
+        foreach (Component part in UnityEngine.Object.FindObjectsOfType<Component>())
         {
-            text.Append(label.name).Append(": ").Append(label.text.Replace("\n", "\\n")).Append('\n');
+            string shown = part is TMP_Text label ? label.text : part is InputField field ? field.text : part is Toggle toggle ? toggle.isOn.ToString() : null;
+            if (shown != null) text.Append(part.name).Append(": ").Append(shown.Replace("\n", "\\n")).Append('\n');
         }
         return text.ToString();
     }

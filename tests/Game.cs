@@ -77,11 +77,6 @@ public static class Game
     public const string AllOn = "ABTest_Perfect=1;ABTest_Daytime=1;ABTest_Loot=1";
     public const string AllOff = "ABTest_Perfect=0;ABTest_Daytime=0;ABTest_Loot=0";
 
-    public static T Get<T>(object target, string field)
-    {
-        return (T)Field(target.GetType(), field).GetValue(target);
-    }
-
     public static void Set(object target, string field, object value)
     {
         Field(target.GetType(), field).SetValue(target, value);

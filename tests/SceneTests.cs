@@ -72,30 +72,32 @@ public class SceneTests
     }
 
     [Fact]
-    public void CheatMenuRowsEditDataAndSeaColoursWithoutSaving()
+    public void CheatBuildMenuRowsEditDataSpritesAndSeaColoursWithoutSaving()
     {
-        Program game = Game.Start(Game.AllOff + ";moneyLong=\"5\"", cmVersion: true);
-        CMCheats cheats = Object.FindObjectOfType<CMCheats>();
-        Assert.Contains("money=100000 length=55 strength=8", game.Execute("show"));
-        var rows = Game.Get<System.Collections.Generic.List<CMDataModifier>>(cheats, "datas");
-        Assert.Equal(new[] { "Money", "Length", "Strength", "Offline" }, rows.Select(r => r.ParamName.text));
-        Assert.Equal(new[] { "100000", "5", "5", "2" }, rows.Select(r => r.ValueField.text));
-        rows[0].SetValue("42");
-        rows[1].SetValue("x");
-        Assert.Contains("money=42 length=55", game.Execute("show"));
-        cheats.ResetData();
-        Assert.Contains("money=100000", game.Execute("show"));
-        Assert.Equal("5", PlayerPrefs.GetString("moneyLong"));
+        Game.Start(Game.AllOff + ";moneyLong=\"5\"");
+        DataManager.Instance = null;
+        System.Console.SetIn(new System.IO.StringReader(string.Join("\n", "type Money 1", "click CM",
+            "type Money 500", "type Length x", "type Sea color 1 #00FF00", "type Sky nope", "toggle Sea Silhouette",
+            "wait 0.1", "show", "click CMResetColors", "click CMResetData", "type Sea color 2 #FF0000", "wait 0.1", "show")));
+        Program.Main(new[] { "--cm" });
+        string[] output = Game.Log.ToString().Split("state=");
 
-        Assert.Equal(3, Game.Get<System.Collections.Generic.List<CMSpriteController>>(cheats, "sprites").Count);
-        CMColor seaRow = Game.Get<System.Collections.Generic.List<CMColor>>(cheats, "seaColors")[1];
-        seaRow.UpdateColor("#00FF00");
-        game.Execute("wait 0.1");
-        Assert.Equal(Color.green, cheats.SeaObject.colorArray[1].CurrentColor);
-        cheats.ResetColors();
-        game.Execute("wait 0.1");
-        Assert.NotEqual(Color.green, cheats.SeaObject.colorArray[1].CurrentColor);
-        cheats.Open();
-        Assert.Contains("---Data---", game.Execute("show"));
+        // The menu's rows are there once it is open; a data row takes only whole numbers.
+        Assert.Contains("Money has no input field\n", output[0]);
+        Assert.Contains("None money=500 length=55", output[1]);
+        Assert.Contains("ParamName: Length\nValue: x\n", output[1]);
+        Assert.Equal(3, output[1].Split("SpriteName: ").Length - 1);
+        Assert.Contains("ColorName: Sea color 1\nColorValue: #00FF00FF\n", output[1]);
+        Assert.Contains("SpriteName: Sky\nEnabled: True\nSilhouette: False\nSpriteColor: #FFFFFFFF\n", output[1]);
+        Assert.Contains("SpriteName: Sea\nEnabled: True\nSilhouette: True\n", output[1]);
+        // The resets bring back the cheat values and the colours, and the silhouette toggle's
+        // reset puts the default material back; the menu's edits are never saved.
+        Assert.Contains("None money=100000 length=55", output[2]);
+        SeaBackgroundController sea = Object.FindObjectOfType<SeaBackgroundController>();
+        Assert.NotEqual(Color.green, sea.colorArray[1].CurrentColor);
+        Assert.Equal(Color.red, sea.colorArray[2].CurrentColor);
+        Assert.Equal("Sprites/Default", sea.GetComponent<SpriteRenderer>().material.name);
+        Assert.Equal("5", PlayerPrefs.GetString("moneyLong"));
+        Assert.Contains("moneyLong=\"5\"", System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("PLAYERPREFS")));
     }
 }

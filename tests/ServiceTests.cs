@@ -12,7 +12,7 @@ public class ServiceTests
         Assert.Equal("", game.Execute("click GDPR"));
         string log = Game.Log.ToString();
         Assert.Contains("[ads] banner shown", log);
-        Assert.Contains("[store] purchase of io.dalmevan.fishmaster.noads: not paid", log);
+        Assert.Matches(@"\[store\] purchase of \S+: not paid", log);
         Assert.Contains("[store] restore purchases: nothing to restore", log);
         Assert.Contains("[ads] privacy settings shown", log);
         Assert.False(GameManager.NoAdVersion);

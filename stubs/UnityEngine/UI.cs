@@ -38,6 +38,24 @@ namespace UnityEngine.Events
             foreach (UnityAction call in calls.ToArray()) call();
         }
     }
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        private List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            calls.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in calls.ToArray()) call(arg0);
+        }
+    }
 }
 
 namespace UnityEngine.UI
@@ -106,12 +124,26 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+        private bool on;
+
+        // A new value raises onValueChanged, as when the player clicks the toggle.
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class InputField : Selectable
     {
         public string text = "";
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 }
 
