@@ -88,7 +88,7 @@ public class CMCheats : MonoBehaviour
     {
         if (!GameManager.Instance.CMVersion) return;
 
-        for (int i = 0; i < SeaObject.colorArray.Length; i++)
+        for (int i = 0; i < seaColors.Count; i++)
         {
             // Menu values are pushed into the sea every frame, overriding any other colour
             // changes.

@@ -263,7 +263,10 @@ public class Fish : MonoBehaviour
 		Hooked = true;
 		SpawnScore();
 		playerRigidbody = playerRigidbodyValue;
-		anim.enabled = false;
+		if ((bool)anim)
+		{
+			anim.enabled = false;
+		}
 		// Hooked fish always face the unflipped way so the joint anchor and angle below use the
 		// unmirrored layout.
 		if (direction == -1)
@@ -281,7 +284,7 @@ public class Fish : MonoBehaviour
 			spriteRenderer.transform.parent.localPosition = Vector3.zero;
 			spriteRenderer.transform.parent.localRotation = Quaternion.identity;
 			// Moves the fish so its visible sprite centre, not its pivot, sits on the hook.
-			transform.position = playerPosition - transform.TransformDirection(spriteRenderer.transform.localPosition);
+			transform.position = playerPosition - transform.TransformVector(spriteRenderer.transform.localPosition);
 		}
 		else
 		{

@@ -54,6 +54,8 @@ public class FishRecap : MonoBehaviour
 			FishImage.sprite = fishSprite;
 		}
 		fishRarity = rarity;
+		// An earlier count-up still running is stopped, so it no longer writes the count.
+		this.DOKill();
 		if (!instant)
 		{
 			visibleFishCount = 0;
@@ -61,7 +63,7 @@ public class FishRecap : MonoBehaviour
 			DOTween.To(() => visibleFishCount, delegate(int i)
 			{
 				visibleFishCount = i;
-			}, fishes, 0.5f);
+			}, fishes, 0.5f).SetTarget(this);
 		}
 		else
 		{

@@ -143,6 +143,7 @@ public class GameManager : MonoBehaviour
         fishGroupIncrementReward = CurrentArea.FishGroupIncrementReward;
         fishGroupIncrementDepth = CurrentArea.FishGroupIncrementDepth;
         maxRareFishesPerGroup = CurrentArea.MaxRareFishesPerGroup;
+        rareFishDistance = CurrentArea.RareFishDistance;
         rareFishSpawnRate = CurrentArea.RareFishSpawnRate;
         maxShinyFishesPerGroup = CurrentArea.MaxShinyFishesPerGroup;
         shinyFishSpawnRate = CurrentArea.ShinyFishSpawnRate;
@@ -169,8 +170,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Rare fish take the depth range of group i but are spawned by a group 2 to 4 further down
-    /// (rareFishDistance, with the max inclusive), clamped to the last group.
+    /// Rare fish take the depth range of group i but are spawned by a group further down by the
+    /// area's rareFishDistance (with the max inclusive), clamped to the last group.
     /// </summary>
     private void SpawnRareFishes()
     {

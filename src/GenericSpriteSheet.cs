@@ -109,7 +109,7 @@ public class GenericSpriteSheet : MonoBehaviour
 			case ClampMethod.PingPong:
 				// Odd cycles play backwards; with a length of 4, frame 5 is in cycle 1, so it
 				// becomes 4-1-1 = 2.
-				rewinding = ((actualFrame / Animations[ actualAnim ].AllFrames.Length)%2) != 0;
+				rewinding = (Mathf.FloorToInt((float)actualFrame / Animations[ actualAnim ].AllFrames.Length)%2) != 0;
 				
 				actualFrame-= Animations[ actualAnim ].AllFrames.Length * (actualFrame / Animations[ actualAnim ].AllFrames.Length);
 				

@@ -116,6 +116,12 @@ public class LootBoxManager : MonoBehaviour {
 
     private void SetItemToUnlock()
     {
+        // A roll that left no candidate draws nothing, so the box holds one item fewer.
+        if (Candidates.Count == 0)
+        {
+            return;
+        }
+
         int rand = Random.Range(0, Candidates.Count);
         
 

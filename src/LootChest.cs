@@ -181,8 +181,12 @@ public class LootChest : MonoBehaviour
         try
         {
             LootItemRef i = this.NextItem;
-            // The item can be null when the content is used up or Box is unset.
-            GameManager.Instance.OnLootChestEvent(i);
+            // The item is null when the content is empty or used up, or Box is unset; then
+            // nothing is handed over.
+            if (i != null)
+            {
+                GameManager.Instance.OnLootChestEvent(i);
+            }
         }
         catch (ArgumentOutOfRangeException e)
         {

@@ -61,12 +61,18 @@ public class SeaBackgroundController : MonoBehaviour
     Dalmevan.Timer bubblesTimer;
 
     /// <summary>
-    /// Assumes GameManager.Instance already exists. OnDisable removes the handler, so a disabled
-    /// backdrop stops recolouring.
+    /// Assumes GameManager.Instance already exists. OnDisable removes the handlers, so a disabled
+    /// backdrop stops recolouring and spawning bubbles until it is enabled again.
     /// </summary>
     private void OnEnable()
     {
         GameManager.Instance.ChangedDaytime += ChangeDayTimeColors;
+
+        if (bubblesTimer != null)
+        {
+            bubblesTimer.Elapsed += SpawnBubbles;
+            bubblesTimer.Restart();
+        }
     }
 
     private void OnDisable()
@@ -149,8 +155,8 @@ public class SeaBackgroundController : MonoBehaviour
 
                 if (backgroundMethod == BGMethod.ProceduralColor)
                 {
-                    spriteRenderer.color = GetColorForDepth(-(backgroundSize + backgroundSize * bgsIndex));
-                    if (bgsIndex % 2 == 0)
+                    spriteRenderer.color = GetColorForDepth(backgroundCurrentHeight);
+                    if ((bgsIndex - 1) % 2 == 0)
                         spriteRenderer.flipX = true;
                 }
                 else

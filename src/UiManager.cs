@@ -369,7 +369,7 @@ public class UIManager : SingletonMB<UIManager>
         // The quantity text takes the current daytime colour, using the same clamped index as
         // ChangeDaytimeColors.
         recaps[currentRecap].FishQuantity.color = DaytimeColors[Mathf.Clamp(GameManager.Instance.CurrentDayTime, 0, DaytimeColors.Length - 1)];
-        recaps[currentRecap].Show(fish, fishCount, true, fishRarity);
+        recaps[currentRecap].Show(fish, fishCount, instant, fishRarity);
         currentRecap ++;
         // Wrapping back to 0 overwrites the oldest slot once maxRecaps catches are shown.
         if (currentRecap >= maxRecaps)

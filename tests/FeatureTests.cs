@@ -102,6 +102,24 @@ public class FeatureTests
         game.Execute("tap");
         Assert.Null(Object.FindObjectOfType<LootChest>());
         Assert.Empty(Host.Exceptions);
+
+        // A rarity roll that no item takes leaves the chest empty: it is caught and gone, and
+        // nothing is shown.
+        game = Game.Start("ABTest_Perfect=0;ABTest_Daytime=0;ABTest_Loot=1;lineStrengthOwned=20;lineLengthOwned=2", change: () =>
+        {
+            foreach (LootItemRarity rarity in Object.FindObjectOfType<LootBoxManager>().LootBoxSettings.ItemRarities)
+            {
+                rarity.DropRange = new Vector2(1f, 1f);
+            }
+        });
+        GameManager.Instance.ForceChestSpawn = true;
+        game.Execute("tap");
+        chest = Object.FindObjectOfType<LootChest>();
+        game.Execute("drag " + (chest.transform.position.x / 0.01f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        game.Execute("wait 20");
+        Assert.True(chest == null);
+        Assert.False(GameManager.Instance.lootChestVisual.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]

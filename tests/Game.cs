@@ -9,13 +9,14 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as the example does, on a PlayerPrefs file of the test's own, with Random
-/// seeded; saves given as `key=value` lines are written to that file first.
+/// seeded; saves given as `key=value` lines are written to that file first. A change given is
+/// made to a second build of the scene before it wakes, as a designer would set it.
 /// </summary>
 public static class Game
 {
     private static string lastPath;
 
-    public static Program Start(string saves = "", bool editor = false, bool cmVersion = false, int seed = 1)
+    public static Program Start(string saves = "", bool editor = false, bool cmVersion = false, int seed = 1, Action change = null)
     {
         // Each start's file is removed at the next start, the last one when the run ends.
         string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -30,7 +31,18 @@ public static class Game
         Host.Reset();
         DataManager.Instance = null;
         UnityEngine.Random.InitState(seed);
-        return new Program(editor, cmVersion);
+        Program game = new Program(editor, cmVersion);
+        if (change == null) return game;
+        Host.Reset();
+        Host.SetEditor(editor);
+        DataManager.Instance = null;
+        Host.LoadScene(() =>
+        {
+            typeof(MainScene).GetMethod("Create", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { cmVersion });
+            change();
+        });
+        game.Frames(1);
+        return game;
     }
 
     // What the game and the services logged since the start.

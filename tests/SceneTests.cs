@@ -59,10 +59,14 @@ public class SceneTests
         Assert.True(deep.GetComponent<Rigidbody2D>().IsSleeping());
         Assert.NotEqual(x, near.transform.position.x);
 
+        // A fish made from a prefab without an Animator is hooked and jointed all the same.
         Fish hooked = Game.FishInTheWay(-20f);
+        Game.Set(hooked, "anim", null);
+        HingeJoint2D joint = hooked.GetComponent<HingeJoint2D>();
         game.Execute("tap");
         game.Execute("wait 20");
         Assert.True(hooked.Hooked);
+        Assert.Same(Game.Player.GetComponent<Rigidbody2D>(), joint.connectedBody);
         game.Execute("click Collect");
         Assert.NotEqual(Vector3.zero, hooked.transform.position);
         game.Execute("wait 15");
@@ -99,5 +103,11 @@ public class SceneTests
         Assert.Equal("Sprites/Default", sea.GetComponent<SpriteRenderer>().material.name);
         Assert.Equal("5", PlayerPrefs.GetString("moneyLong"));
         Assert.Contains("moneyLong=\"5\"", System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("PLAYERPREFS")));
+
+        // With no controlled sprites no row is built, and the frames still run.
+        Program game = Game.Start(Game.AllOff, cmVersion: true, change: () => Object.FindObjectOfType<CMCheats>().ControlledSprites = new SpriteRenderer[0]);
+        game.Execute("click CM");
+        Assert.DoesNotContain("CMTitle", game.Execute("show"));
+        Assert.Empty(Host.Exceptions);
     }
 }

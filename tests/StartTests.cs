@@ -30,5 +30,22 @@ public class StartTests
         }
         Assert.Equal(PlayerPrefs.GetInt("ABTest_Loot") == 1, GameManager.Instance.UseChests);
         Assert.Empty(Host.Exceptions);
+
+        // The area sets how far down rare fish are spawned: at a distance of 0 each group's rare
+        // fish swims in its own band.
+        FishingArea area = null;
+        Game.Start(Game.AllOff, change: () =>
+        {
+            area = Object.FindObjectOfType<GameManager>().Areas[0];
+            area.RareFishDistance = new Vector2Int(0, 0);
+            area.RareFishSpawnRate = 1f;
+        });
+        Fish[] rare = Object.FindObjectsOfType<Fish>().Where(f => f.Rarity == 1).ToArray();
+        Assert.Equal(area.FishGroupArray.Length, rare.Length);
+        Assert.All(rare, f =>
+        {
+            FishGroup group = area.FishGroupArray.Single(g => g.reward == f.Reward);
+            Assert.InRange(f.transform.position.y, group.maxDepth, group.minDepth);
+        });
     }
 }

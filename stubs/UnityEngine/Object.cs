@@ -387,9 +387,9 @@ namespace UnityEngine
             return new Vector3(Divide(unrotated.x, localScaleValue.x), Divide(unrotated.y, localScaleValue.y), Divide(unrotated.z, localScaleValue.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
+        public Vector3 TransformVector(Vector3 vector)
         {
-            return rotation * direction;
+            return TransformPoint(vector) - TransformPoint(Vector3.zero);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
