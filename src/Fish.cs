@@ -102,7 +102,7 @@ public class Fish : MonoBehaviour
 		{
 			anim = GetComponent<Animator>();
 		}
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.enabled = false;
 		}
@@ -117,7 +117,7 @@ public class Fish : MonoBehaviour
 		// Offset from the sprite's pivot to its rect centre in world units; e.g. a 100x50 sprite
 		// at 100 ppu with pivot (0,25) gives (-0.5,0).
 		centeredPos = (spriteValue.pivot - spriteValue.rect.size / 2f) / spriteValue.pixelsPerUnit;
-		if ((UnityEngine.Object)spriteRenderer.transform != (UnityEngine.Object)transform)
+		if (spriteRenderer.transform != transform)
 		{
 			spriteRenderer.transform.localPosition = centeredPos;
 		}
@@ -127,7 +127,7 @@ public class Fish : MonoBehaviour
 		Rarity = rarityLevel;
 		// Higher rewards draw in front of lower ones.
 		spriteRenderer.sortingOrder = rewardValue;
-		if ((bool)animValue && (bool)anim)
+		if (animValue && anim)
 		{
 			anim.runtimeAnimatorController = animValue;
 			StartCoroutine(StartAnimationWithDelay());
@@ -181,7 +181,7 @@ public class Fish : MonoBehaviour
 		{
 			spriteRenderer.flipX = !spriteRenderer.flipX;
 			collider.offset = new Vector2(collider.offset.x * -1f, collider.offset.y);
-			if ((UnityEngine.Object)spriteRenderer.transform != (UnityEngine.Object)transform)
+			if (spriteRenderer.transform != transform)
 			{
 				spriteRenderer.transform.localPosition = new Vector2(centeredPos.x * Mathf.Sign(direction), centeredPos.y);
 			}
@@ -190,7 +190,7 @@ public class Fish : MonoBehaviour
 		{
 			spriteRenderer.flipY = !spriteRenderer.flipY;
 			collider.offset = new Vector2(collider.offset.x, collider.offset.y * -1f);
-			if ((UnityEngine.Object)spriteRenderer.transform != (UnityEngine.Object)transform)
+			if (spriteRenderer.transform != transform)
 			{
 				spriteRenderer.transform.localPosition = new Vector2(centeredPos.x, centeredPos.y * Mathf.Sign(direction));
 			}
@@ -227,23 +227,23 @@ public class Fish : MonoBehaviour
 			{
 				rigidbody.WakeUp();
 			}
-			Vector2 position = rigidbody.position + Vector2.right * speed * (float)direction * Time.fixedDeltaTime;
+			Vector2 position = rigidbody.position + Vector2.right * speed * direction * Time.fixedDeltaTime;
 			float cameraExtentX = GameManager.Instance.CameraExtentX;
 			// Re-measured each step because Flip mirrors the collider offset.
 			colliderTrueRadius = collider.bounds.max.x - collider.bounds.center.x;
 			colliderTrueOffset = transform.position.x - collider.bounds.center.x;
-			if (collider.bounds.min.x < 0f - cameraExtentX || collider.bounds.max.x > cameraExtentX)
+			if (collider.bounds.min.x < -cameraExtentX || collider.bounds.max.x > cameraExtentX)
 			{
 				if (edgeTouch == BordersBehaviour.TurnAround)
 				{
 					Flip();
 					// Turned fish are placed just inside the edge they hit (5% margin) so the
 					// overlap test does not flip them again next step.
-					position.x = (0f - cameraExtentX + colliderTrueRadius * 1.05f + colliderTrueOffset) * Mathf.Sign(0f - transform.position.x);
+					position.x = (-cameraExtentX + colliderTrueRadius * 1.05f + colliderTrueOffset) * Mathf.Sign(-transform.position.x);
 				}
-				else if (collider.bounds.max.x < 0f - cameraExtentX || collider.bounds.min.x > cameraExtentX)
+				else if (collider.bounds.max.x < -cameraExtentX || collider.bounds.min.x > cameraExtentX)
 				{
-					position.x = (cameraExtentX + colliderTrueRadius * 0.95f - colliderTrueOffset) * Mathf.Sign(0f - transform.position.x);
+					position.x = (cameraExtentX + colliderTrueRadius * 0.95f - colliderTrueOffset) * Mathf.Sign(-transform.position.x);
 				}
 			}
 			rigidbody.MovePosition(position);
@@ -263,7 +263,7 @@ public class Fish : MonoBehaviour
 		Hooked = true;
 		SpawnScore();
 		playerRigidbody = playerRigidbodyValue;
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.enabled = false;
 		}
@@ -279,7 +279,7 @@ public class Fish : MonoBehaviour
 		{
 			rarityParent.GetChild(Rarity - 1).gameObject.SetActive(false);
 		}
-		if ((UnityEngine.Object)spriteRenderer.transform != (UnityEngine.Object)transform)
+		if (spriteRenderer.transform != transform)
 		{
 			spriteRenderer.transform.parent.localPosition = Vector3.zero;
 			spriteRenderer.transform.parent.localRotation = Quaternion.identity;
@@ -293,7 +293,7 @@ public class Fish : MonoBehaviour
 		transform.eulerAngles = Vector3.forward * Vector2.Angle(collider.offset.normalized, Vector2.down);
 		rigidbody.gravityScale = 1f;
 		joint.connectedBody = playerRigidbody;
-		if ((UnityEngine.Object)spriteRenderer.transform != (UnityEngine.Object)transform)
+		if (spriteRenderer.transform != transform)
 		{
 			joint.anchor = spriteRenderer.transform.localPosition;
 		}
@@ -319,21 +319,21 @@ public class Fish : MonoBehaviour
 			{
 				// Destroy is delayed past the recap so the fish's sprite can still be referenced
 				// there.
-				UnityEngine.Object.Destroy(base.gameObject, recapTime + 1f);
+				Destroy(gameObject, recapTime + 1f);
 			});
 		});
 	}
 
 	public void SpawnScore()
 	{
-		RectTransform component = UnityEngine.Object.Instantiate(scoreIncrementPrefab).GetComponent<RectTransform>();
+		RectTransform component = Instantiate(scoreIncrementPrefab).GetComponent<RectTransform>();
 		component.anchoredPosition = transform.position;
 		if (Rarity > 0)
 		{
 			component.GetComponent<ScoreIncrementEffect>().RarityEffects(Rarity);
 			// Rarity beyond the label list reuses the last label.
 			component.GetComponent<TextMeshPro>().text = "+$" + Reward + "\n" + RarityLabels[Mathf.Min(RarityLabels.Length - 1, Rarity - 1)];
-			if (rarityParent.childCount >= Rarity && (bool)rarityParent.GetChild(Rarity - 1).GetComponentInChildren<ParticleSystem>())
+			if (rarityParent.childCount >= Rarity && rarityParent.GetChild(Rarity - 1).GetComponentInChildren<ParticleSystem>())
 			{
 				rarityParent.GetChild(Rarity - 1).GetComponentInChildren<ParticleSystem>().Play();
 				// Detaches the particle child so the burst keeps playing after the marker is

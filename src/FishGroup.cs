@@ -93,8 +93,8 @@ public class FishGroup : ScriptableObject
 		float z = 0f;
 		for (int j = 0; j < count; j++)
 		{
-			position.x = Random.Range(0f - cameraExtentX, cameraExtentX);
-			position.y = (float)minDepth - num * (float)j - Random.Range(0f, num);
+			position.x = Random.Range(-cameraExtentX, cameraExtentX);
+			position.y = minDepth - num * j - Random.Range(0f, num);
 			switch (spriteOrientation)
 			{
 			case Orientations.Left:
@@ -107,16 +107,16 @@ public class FishGroup : ScriptableObject
 				z = 180f;
 				break;
 			}
-			if ((bool)shinySprite && (bool)shinyAnimation)
+			if (shinySprite && shinyAnimation)
 			{
 				// A rate of 1 or more makes every chosen slot shiny.
-				shiny = ((!list.Contains(j)) ? false : (Random.value < shinyRate || shinyRate >= 1f));
+				shiny = list.Contains(j) && (Random.value < shinyRate || shinyRate >= 1f);
 			}
-			Fish component = UnityEngine.Object.Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
+			Fish component = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
 			float speedValue = Random.Range(minSpeed, maxSpeed);
 			// Scale shrinks by 0, 1 or 2 steps of scaleVariation; e.g. 1 and 0.01 give 1, 0.99 or
 			// 0.98.
-			component.Initialize(scale - (float)Random.Range(0, 3) * scaleVariation, colliderScale, shiny ? shinySprite : sprite, shiny ? (reward * 2) : reward, speedValue, shiny ? shinyAnimation : animation, shiny ? 2 : 0, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
+			component.Initialize(scale - Random.Range(0, 3) * scaleVariation, colliderScale, shiny ? shinySprite : sprite, shiny ? (reward * 2) : reward, speedValue, shiny ? shinyAnimation : animation, shiny ? 2 : 0, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
 			fishList.Add(component);
 		}
 	}
@@ -130,7 +130,7 @@ public class FishGroup : ScriptableObject
 		float num = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
 		float cameraExtentX = GameManager.Instance.CameraExtentX;
 		Vector2 position = default(Vector2);
-		position.x = Random.Range(0f - cameraExtentX, cameraExtentX);
+		position.x = Random.Range(-cameraExtentX, cameraExtentX);
 		position.y = _minDepth - Random.Range(0f, num);
 		float z = 0f;
 		switch (spriteOrientation)
@@ -145,7 +145,7 @@ public class FishGroup : ScriptableObject
 			z = 180f;
 			break;
 		}
-		Fish component = UnityEngine.Object.Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
+		Fish component = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
 		float speedValue = Random.Range(minSpeed, maxSpeed);
 		component.Initialize(scale, colliderScale, sprite, reward, speedValue, animation, 1, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
 		fishList.Add(component);
@@ -159,7 +159,7 @@ public class FishGroup : ScriptableObject
 		{
 			if (!fishList[i].Hooked)
 			{
-				UnityEngine.Object.Destroy(fishList[i].gameObject);
+				Destroy(fishList[i].gameObject);
 			}
 		}
 		fishList.Clear();

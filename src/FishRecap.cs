@@ -40,7 +40,7 @@ public class FishRecap : MonoBehaviour
 		group = GetComponent<CanvasGroup>();
 		if (!group)
 		{
-			group = base.gameObject.AddComponent<CanvasGroup>();
+			group = gameObject.AddComponent<CanvasGroup>();
 		}
 		group.blocksRaycasts = false;
 		group.interactable = false;
@@ -48,8 +48,8 @@ public class FishRecap : MonoBehaviour
 
 	public void Show(Sprite fishSprite, int fishes, bool instant, int rarity = 0)
 	{
-		base.gameObject.SetActive(true);
-		if ((bool)FishImage)
+		gameObject.SetActive(true);
+		if (FishImage)
 		{
 			FishImage.sprite = fishSprite;
 		}
@@ -74,18 +74,18 @@ public class FishRecap : MonoBehaviour
 			// Kills running tweens and resets the pose so repeated Show calls restart cleanly.
 			group.DOKill();
 			group.alpha = 1f;
-			base.transform.DOKill();
-			base.transform.localPosition = Vector3.zero;
-			base.transform.localScale = Vector3.one;
+			transform.DOKill();
+			transform.localPosition = Vector3.zero;
+			transform.localScale = Vector3.one;
 			if (rarity > 0)
 			{
-				base.transform.DOPunchScale(Vector3.one * 0.25f, AnimationDuration, 2);
+				transform.DOPunchScale(Vector3.one * 0.25f, AnimationDuration, 2);
 			}
 			// Rare entries linger twice as long.
 			group.DOFade(0f, (rarity > 0) ? (AnimationDuration * 2f) : AnimationDuration).SetEase(Ease.InCirc);
-			base.transform.DOMoveY(base.transform.position.y + AnimationLength, (rarity > 0) ? (AnimationDuration * 2f) : AnimationDuration).SetEase(Ease.OutSine);
+			transform.DOMoveY(transform.position.y + AnimationLength, (rarity > 0) ? (AnimationDuration * 2f) : AnimationDuration).SetEase(Ease.OutSine);
 		}
-		if ((bool)FishQuantity)
+		if (FishQuantity)
 		{
 			FishQuantity.text = (ShowRewardValue ? ("+$" + visibleFishCount) : ("x" + visibleFishCount));
 			if (ShowRewardValue && fishRarity > 0)
@@ -98,7 +98,7 @@ public class FishRecap : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)FishQuantity)
+		if (FishQuantity)
 		{
 			FishQuantity.text = (ShowRewardValue ? ("+$" + visibleFishCount) : ("x" + visibleFishCount));
 			if (ShowRewardValue && fishRarity > 0)

@@ -43,7 +43,7 @@ public class FishingLineController : MonoBehaviour
 		linePoints = new Vector3[Mathf.Max(TotalPoints, 2)];
 		for (int i = 0; i < linePoints.Length; i++)
 		{
-			linePoints[i] = Vector3.Lerp(new Vector3(attachPoint.position.x, attachPoint.position.y, 0f), new Vector3(attachPoint.position.x, waterY, 0f), (float)i / (float)(linePoints.Length - 1));
+			linePoints[i] = Vector3.Lerp(new Vector3(attachPoint.position.x, attachPoint.position.y, 0f), new Vector3(attachPoint.position.x, waterY, 0f), (float)i / (linePoints.Length - 1));
 		}
 		lineRenderer.positionCount = linePoints.Length;
 		lineRenderer.SetPositions(linePoints);
@@ -66,7 +66,7 @@ public class FishingLineController : MonoBehaviour
 			for (int i = 0; i < linePoints.Length; i++)
 			{
 				linePoints[i].x = attachPoint.position.x;
-				linePoints[i].y = Mathf.Lerp(attachPoint.position.y, waterY, (float)i / (float)(linePoints.Length - 1));
+				linePoints[i].y = Mathf.Lerp(attachPoint.position.y, waterY, (float)i / (linePoints.Length - 1));
 			}
 			lineRenderer.positionCount = linePoints.Length;
 			lineRenderer.SetPositions(linePoints);
@@ -76,9 +76,9 @@ public class FishingLineController : MonoBehaviour
 		{
 			// Per-point follow factor goes from 1 at the hook (exact) to TopLerpValue*deltaTime at
 			// the top, so upper points lag and the line bends.
-			linePoints[j].x = Mathf.Lerp(linePoints[j].x, attachPoint.position.x, Mathf.Lerp(1f, TopLerpValue * Time.deltaTime, (float)j / (float)(linePoints.Length - 1)));
+			linePoints[j].x = Mathf.Lerp(linePoints[j].x, attachPoint.position.x, Mathf.Lerp(1f, TopLerpValue * Time.deltaTime, (float)j / (linePoints.Length - 1)));
 			// The top end is clamped to the camera's top edge when the surface is off-screen.
-			linePoints[j].y = Mathf.Lerp(attachPoint.position.y, Mathf.Min(waterY, mUtility.GetCameraBounds().max.y), (float)j / (float)(linePoints.Length - 1));
+			linePoints[j].y = Mathf.Lerp(attachPoint.position.y, Mathf.Min(waterY, mUtility.GetCameraBounds().max.y), (float)j / (linePoints.Length - 1));
 		}
 		lineRenderer.positionCount = linePoints.Length;
 		lineRenderer.SetPositions(linePoints);

@@ -153,7 +153,7 @@ public class LootBoxManager : MonoBehaviour {
     {
         // Le prix du remboursement est la moitié du prix de l'item
 
-        return (int)(_Item.Price / 2);        
+        return _Item.Price / 2;        
     }
 
     /// <summary>
