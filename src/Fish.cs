@@ -326,13 +326,13 @@ public class Fish : MonoBehaviour
 
 	public void SpawnScore()
 	{
-		RectTransform component = Instantiate(scoreIncrementPrefab).GetComponent<RectTransform>();
-		component.anchoredPosition = transform.position;
+		RectTransform incomeDisplayTransform = Instantiate(scoreIncrementPrefab).GetComponent<RectTransform>();
+		incomeDisplayTransform.anchoredPosition = transform.position;
 		if (Rarity > 0)
 		{
-			component.GetComponent<ScoreIncrementEffect>().RarityEffects(Rarity);
+			incomeDisplayTransform.GetComponent<ScoreIncrementEffect>().RarityEffects(Rarity);
 			// Rarity beyond the label list reuses the last label.
-			component.GetComponent<TextMeshPro>().text = "+$" + Reward + "\n" + RarityLabels[Mathf.Min(RarityLabels.Length - 1, Rarity - 1)];
+			incomeDisplayTransform.GetComponent<TextMeshPro>().text = "+$" + Reward + "\n" + RarityLabels[Mathf.Min(RarityLabels.Length - 1, Rarity - 1)];
 			if (rarityParent.childCount >= Rarity && rarityParent.GetChild(Rarity - 1).GetComponentInChildren<ParticleSystem>())
 			{
 				rarityParent.GetChild(Rarity - 1).GetComponentInChildren<ParticleSystem>().Play();
@@ -343,7 +343,7 @@ public class Fish : MonoBehaviour
 		}
 		else
 		{
-			component.GetComponent<TextMeshPro>().text = "+$" + Reward;
+			incomeDisplayTransform.GetComponent<TextMeshPro>().text = "+$" + Reward;
 		}
 	}
 }

@@ -79,14 +79,14 @@ public class FishGroup : ScriptableObject
 	{
 		// Band height per fish; fish j is spawned within slice j below minDepth, so y decreases
 		// downward.
-		float num = Dalmevan.mUtility.Interval(minDepth, maxDepth) / (float)count;
+		float sliceHeight = Dalmevan.mUtility.Interval(minDepth, maxDepth) / (float)count;
 		float cameraExtentX = GameManager.Instance.CameraExtentX;
-		List<int> list = new List<int>(shinyCount);
+		List<int> shinySlots = new List<int>(shinyCount);
 		for (int i = 0; i < shinyCount; i++)
 		{
 			// Picks shiny slots by index; duplicates are possible, so fewer distinct shiny fish
 			// than maxShiny may appear.
-			list.Add(Random.Range(0, count));
+			shinySlots.Add(Random.Range(0, count));
 		}
 		bool shiny = false;
 		Vector2 position = default(Vector2);
@@ -94,7 +94,7 @@ public class FishGroup : ScriptableObject
 		for (int j = 0; j < count; j++)
 		{
 			position.x = Random.Range(-cameraExtentX, cameraExtentX);
-			position.y = minDepth - num * j - Random.Range(0f, num);
+			position.y = minDepth - sliceHeight * j - Random.Range(0f, sliceHeight);
 			switch (spriteOrientation)
 			{
 			case Orientations.Left:
@@ -110,14 +110,14 @@ public class FishGroup : ScriptableObject
 			if (shinySprite && shinyAnimation)
 			{
 				// A rate of 1 or more makes every chosen slot shiny.
-				shiny = list.Contains(j) && (Random.value < shinyRate || shinyRate >= 1f);
+				shiny = shinySlots.Contains(j) && (Random.value < shinyRate || shinyRate >= 1f);
 			}
-			Fish component = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
+			Fish fish = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
 			float speedValue = Random.Range(minSpeed, maxSpeed);
 			// Scale shrinks by 0, 1 or 2 steps of scaleVariation; e.g. 1 and 0.01 give 1, 0.99 or
 			// 0.98.
-			component.Initialize(scale - Random.Range(0, 3) * scaleVariation, colliderScale, shiny ? shinySprite : sprite, shiny ? (reward * 2) : reward, speedValue, shiny ? shinyAnimation : animation, shiny ? 2 : 0, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
-			fishList.Add(component);
+			fish.Initialize(scale - Random.Range(0, 3) * scaleVariation, colliderScale, shiny ? shinySprite : sprite, shiny ? (reward * 2) : reward, speedValue, shiny ? shinyAnimation : animation, shiny ? 2 : 0, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
+			fishList.Add(fish);
 		}
 	}
 
@@ -127,11 +127,11 @@ public class FishGroup : ScriptableObject
 	/// </summary>
 	public void SpawnScarceFish(float _minDepth, float _maxDepth)
 	{
-		float num = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
+		float depthRange = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
 		float cameraExtentX = GameManager.Instance.CameraExtentX;
 		Vector2 position = default(Vector2);
 		position.x = Random.Range(-cameraExtentX, cameraExtentX);
-		position.y = _minDepth - Random.Range(0f, num);
+		position.y = _minDepth - Random.Range(0f, depthRange);
 		float z = 0f;
 		switch (spriteOrientation)
 		{
@@ -145,10 +145,10 @@ public class FishGroup : ScriptableObject
 			z = 180f;
 			break;
 		}
-		Fish component = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
+		Fish fish = Instantiate(fishPrefab, position, Quaternion.Euler(0f, 0f, z)).GetComponent<Fish>();
 		float speedValue = Random.Range(minSpeed, maxSpeed);
-		component.Initialize(scale, colliderScale, sprite, reward, speedValue, animation, 1, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
-		fishList.Add(component);
+		fish.Initialize(scale, colliderScale, sprite, reward, speedValue, animation, 1, spriteOrientation == Orientations.Left || spriteOrientation == Orientations.Right);
+		fishList.Add(fish);
 	}
 
 	public void ResetGroup(bool spawnFishes = true)

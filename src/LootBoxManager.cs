@@ -149,11 +149,11 @@ public class LootBoxManager : MonoBehaviour {
     /// <summary>
     /// Price is an int, so the halving truncates: a price of 25 refunds 12.
     /// </summary>
-    private int SkinPriceRefund(LootItemRarity _Item)
+    private int SkinPriceRefund(LootItemRarity _Rarity)
     {
         // Le prix du remboursement est la moitié du prix de l'item
 
-        return _Item.Price / 2;        
+        return _Rarity.Price / 2;        
     }
 
     /// <summary>

@@ -411,11 +411,9 @@ public class PlayerController : MonoBehaviour
 
             if (state == PlayerState.Fishing)
             {
-                // This local shadows the serialized field of the same name and holds this step's
-                // displacement, not a speed.
-                float fishingVerticalSpeed = currentRiseSpeed * Time.fixedDeltaTime;
-                positionToMovePlayerTo += Vector2.up * fishingVerticalSpeed;
-                lastBuoyantForce = fishingVerticalSpeed;
+                float riseStep = currentRiseSpeed * Time.fixedDeltaTime;
+                positionToMovePlayerTo += Vector2.up * riseStep;
+                lastBuoyantForce = riseStep;
                 lastFixedDeltaTime = Time.fixedDeltaTime;
             }
 
@@ -718,7 +716,7 @@ public class PlayerController : MonoBehaviour
         if (currentCollecting != CollectingStatus.Double && !GameManager.NoAdVersion && !Application.isEditor)
         {
             watchingVid = true;
-            DalmevanSauce.ShowInterstitial(OnFinishedIntersticial, false);
+            DalmevanSauce.ShowInterstitial(OnFinishedInterstitial, false);
 
             while (watchingVid)
             {
@@ -777,7 +775,7 @@ public class PlayerController : MonoBehaviour
         }
     }
 
-    private void OnFinishedIntersticial()
+    private void OnFinishedInterstitial()
     {
         watchingVid = false;
     }

@@ -116,26 +116,26 @@ public class SeaBackgroundController : MonoBehaviour
 
         if (useBackgrounds)
         {
-            SpriteRenderer spriteRenderer = null;
+            SpriteRenderer backgroundRenderer = null;
         
             for (int i = 0; i < backgroundSprites.Length; i++)
             {
                 // Tiles stack downward from -backgroundSize: with size 40, tile 0 sits at -40 and
                 // tile 1 at -80. Each deeper tile gets a higher sortingOrder, so it draws over the
                 // one above.
-                spriteRenderer = Instantiate(backgroundSpritePrefab, Vector3.up * -(backgroundSize + backgroundSize * i), Quaternion.identity);
-                spriteRenderer.sortingOrder = i + 1;
+                backgroundRenderer = Instantiate(backgroundSpritePrefab, Vector3.up * -(backgroundSize + backgroundSize * i), Quaternion.identity);
+                backgroundRenderer.sortingOrder = i + 1;
                 if (backgroundMethod == BGMethod.ProceduralColor)
                 {
-                    spriteRenderer.color = GetColorForDepth(-(backgroundSize + backgroundSize * i));
+                    backgroundRenderer.color = GetColorForDepth(-(backgroundSize + backgroundSize * i));
                     // In procedural mode every other tile is mirrored; given sprites are never
                     // flipped.
                     if (i % 2 == 0)
-                        spriteRenderer.flipX = true;
+                        backgroundRenderer.flipX = true;
                 }
                 else
                 {
-                    spriteRenderer.sprite = backgroundSprites[i];
+                    backgroundRenderer.sprite = backgroundSprites[i];
                 }
             }
 
@@ -150,18 +150,18 @@ public class SeaBackgroundController : MonoBehaviour
                 bgsIndex++;
                 backgroundCurrentHeight -= backgroundSize;
 
-                spriteRenderer = Instantiate(backgroundSpritePrefab, Vector3.up * backgroundCurrentHeight, Quaternion.identity);
-                spriteRenderer.sortingOrder = bgsIndex;
+                backgroundRenderer = Instantiate(backgroundSpritePrefab, Vector3.up * backgroundCurrentHeight, Quaternion.identity);
+                backgroundRenderer.sortingOrder = bgsIndex;
 
                 if (backgroundMethod == BGMethod.ProceduralColor)
                 {
-                    spriteRenderer.color = GetColorForDepth(backgroundCurrentHeight);
+                    backgroundRenderer.color = GetColorForDepth(backgroundCurrentHeight);
                     if ((bgsIndex - 1) % 2 == 0)
-                        spriteRenderer.flipX = true;
+                        backgroundRenderer.flipX = true;
                 }
                 else
                 {
-                    spriteRenderer.sprite = backgroundSprites[backgroundSprites.Length - 1];
+                    backgroundRenderer.sprite = backgroundSprites[backgroundSprites.Length - 1];
                 }
             }
         }
@@ -169,7 +169,7 @@ public class SeaBackgroundController : MonoBehaviour
         if (useBackgroundDetails)
         {
             //Decor spawn
-            Vector2 offestSpawn = Vector2.zero;
+            Vector2 offsetSpawn = Vector2.zero;
             int spriteCount = 0;
             // Rows start at i = 1, so the surface row gets no decor. For example, MaxDepth -200
             // and size 40 give ceil(5) = 5, so rows 1 to 4 sit at y -40 to -160.
@@ -180,8 +180,8 @@ public class SeaBackgroundController : MonoBehaviour
                 spriteCount = Random.Range(minMaxBackgroundDetails.x, minMaxBackgroundDetails.y + 1);
                 for (int j = 0; j < spriteCount; j++)
                 {
-                    offestSpawn = new Vector2(Random.Range(-backgroundDetailOffset.x, backgroundDetailOffset.x), Random.Range(-backgroundDetailOffset.y, backgroundDetailOffset.y));
-                    SpriteRenderer detailRenderer = Instantiate(backgroundDetailsPrefab, -Vector3.up * backgroundDetailSize * i + Vector3.up * offestSpawn.y + Vector3.right * offestSpawn.x, Quaternion.identity);
+                    offsetSpawn = new Vector2(Random.Range(-backgroundDetailOffset.x, backgroundDetailOffset.x), Random.Range(-backgroundDetailOffset.y, backgroundDetailOffset.y));
+                    SpriteRenderer detailRenderer = Instantiate(backgroundDetailsPrefab, -Vector3.up * backgroundDetailSize * i + Vector3.up * offsetSpawn.y + Vector3.right * offsetSpawn.x, Quaternion.identity);
                     // backgroundDetailsSprites must hold at least one sprite.
                     detailRenderer.sprite = backgroundDetailsSprites[Random.Range(0, backgroundDetailsSprites.Length)];
                 }

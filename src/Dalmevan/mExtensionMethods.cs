@@ -12,9 +12,9 @@ namespace Dalmevan
 		/// <summary>
 		/// Both ends are inclusive by default; min above max always returns false.
 		/// </summary>
-		public static bool InRange(this int intValue, int min, int max, bool minInculsive = true, bool maxInclusive = true)
+		public static bool InRange(this int intValue, int min, int max, bool minInclusive = true, bool maxInclusive = true)
 		{
-			bool minCondition = minInculsive ? (min <= intValue) : (min < intValue);
+			bool minCondition = minInclusive ? (min <= intValue) : (min < intValue);
 			bool maxCondition = maxInclusive ? (intValue <= max) : (intValue < max);
 			return minCondition && maxCondition;
 		}
