@@ -125,7 +125,7 @@ public class FishGroup : ScriptableObject
 	/// Spawns one fish with rarity 1 anywhere between the given depths, keeping the normal sprite
 	/// and reward.
 	/// </summary>
-	public void SpawnScarceFish(float _minDepth, float _maxDepth)
+	public void SpawnRareFish(float _minDepth, float _maxDepth)
 	{
 		float depthRange = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
 		float cameraExtentX = GameManager.Instance.CameraExtentX;

@@ -189,23 +189,23 @@ public class GameManager : MonoBehaviour
                     continue;
                 
                 spawnIndex = Mathf.Min(fishGroupArray.Length - 1, i + Random.Range(rareFishDistance.x, rareFishDistance.y + 1));
-                fishGroupArray[spawnIndex].SpawnScarceFish(minDepth, maxDepth);
+                fishGroupArray[spawnIndex].SpawnRareFish(minDepth, maxDepth);
             }
         }
     }
 
     /// <summary>
-    /// Spawns the next group in order, plus its scarce fish, before advancing the counter; the
+    /// Spawns the next group in order, plus its rare fish, before advancing the counter; the
     /// caller must keep latestSpawnedFishes below the array length.
     /// </summary>
     private void SpawnNextFishes()
     {
         fishGroupArray[latestSpawnedFishes].SpawnFishes();
-        SpawnNextScarceFishes();
+        SpawnNextRareFishes();
         latestSpawnedFishes++;
     }
 
-    private void SpawnNextScarceFishes()
+    private void SpawnNextRareFishes()
     {
         int spawnIndex = 0;
         int minDepth = fishGroupArray[latestSpawnedFishes].minDepth;
@@ -216,7 +216,7 @@ public class GameManager : MonoBehaviour
                 continue;
                 
             spawnIndex = Mathf.Min(fishGroupArray.Length - 1, latestSpawnedFishes + Random.Range(rareFishDistance.x, rareFishDistance.y + 1));
-            fishGroupArray[spawnIndex].SpawnScarceFish(minDepth, maxDepth);
+            fishGroupArray[spawnIndex].SpawnRareFish(minDepth, maxDepth);
         }
     }
 
