@@ -154,7 +154,6 @@ public class UIManager : SingletonMB<UIManager>
     }
     protected void Update() {
         //Money
-        long money = DataManager.Instance.Money;
         long lengthCost = DataManager.Instance.LineLengthPrice;
         long strengthCost = DataManager.Instance.LineStrengthPrice;
         long baitCost = DataManager.Instance.BaitPrice;
@@ -177,7 +176,7 @@ public class UIManager : SingletonMB<UIManager>
             // give 65%. For example, a cost of 12345 has 5 digits, so InverseLerp gives 2/7 ≈ 0.29
             // and the size is about 97%.
             priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3, 10, (""+lengthCost).Length)); //Scale price text size to fit button
-            currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.1em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString() + "%>{2}";
+            currentTemplate = textTemplate + "<size=" + priceSize.ToString() + "%>{2}";
             // Uses the same max-depth test as above, so the label shows "MAX" exactly when the
             // button was disabled for depth.
             if (-DataManager.Instance.LineLengthValue <= GameManager.Instance.MaxDepth) {
@@ -189,17 +188,17 @@ public class UIManager : SingletonMB<UIManager>
         //Line Strength
         if (lineStrengthTextMesh) {
             priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3, 10, (""+strengthCost).Length)); //Scale price text size to fit button
-            currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.1em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString() + "%>{2}";
+            currentTemplate = textTemplate + "<size=" + priceSize.ToString() + "%>{2}";
             lineStrengthTextMesh.text = string.Format(currentTemplate, "STRENGTH", DataManager.Instance.LineStrengthValue.ToString() + " Fish", "$" + strengthCost.ToString("N0", numberFormat));
         }
         if (baitTextMesh) {
             priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3, 10, (""+baitCost).Length));
-            currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.1em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString() + "%>{2}";
+            currentTemplate = textTemplate + "<size=" + priceSize.ToString() + "%>{2}";
             baitTextMesh.text = string.Format(currentTemplate, "BAIT", DataManager.Instance.BaitOwned, "$" + baitCost.ToString("N0", numberFormat));
         }
         if (idleTextMesh) {
             priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3, 10, (""+idleCost).Length));
-            currentTemplate = "<size=250%><sprite=0></size><line-height=110%>\n</line-height><line-height=60%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=90%><cspace=-0.1em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString() + "%>{2}";
+            currentTemplate = offlineEarningsTemplate + "<size=" + priceSize.ToString() + "%>{2}";
             // The idle template uses different line heights from the others, so its lines are laid
             // out differently.
             idleTextMesh.text = string.Format(currentTemplate, "OFFLINE EARNINGS", "+$" + FormatNumber(DataManager.Instance.IdleValue) + "/min", "$" + idleCost.ToString("N0", numberFormat));
@@ -299,7 +298,7 @@ public class UIManager : SingletonMB<UIManager>
     public void HideMain(float t) {
         if (buttonsGroup.alpha > 0f)
             HideGroup(buttonsGroup, t);
-        if (optionsToggle && optionsToggle) {
+        if (optionsToggle) {
             optionsToggle.isOn = false;
         }
     }
