@@ -125,7 +125,8 @@ public class CosmeticsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Editor-only use through the P key; props turned on here are not saved.
+    /// Called for a new prop from a chest and by the P key in the editor; props turned on here are
+    /// not saved (a chest's prop comes back at start from its loot item's unlock flag).
     /// </summary>
     public void UnlockNextProp()
     {

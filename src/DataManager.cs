@@ -81,7 +81,7 @@ public class DataManager : ScriptableObject
     }
     /// <summary>
     /// Number of length levels current money could buy in a row. Example: 100 money, prices 10, 15,
-    /// 22, 33 gives 3 levels (10+15+22 = 47, and 47+33 is over 100).
+    /// 22, 33, 50 gives 4 levels (10+15+22+33 = 80, and 80+50 is over 100).
     /// </summary>
     public int MaxPossibleLineLength
     {
